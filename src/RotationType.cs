@@ -1,0 +1,7 @@
+/// <summary>
+/// How CameraNormalFollow reads its starting heading.
+/// </summary>
+public enum RotationType
+{
+    Angle
+}
