@@ -279,6 +279,8 @@ public static class Scenes
         UIManager uiManager = service.uiManager = goMenu.AddComponent<UIManager>();
         string[] menuNames = { "btnHome", "btnProductType", "btnService", "btnWebSite", "btnMine" };
         uiManager.btnMenu = menuNames.Select(n => Tab(goMenu.transform, n, true)).ToArray();
+        foreach (Button b in uiManager.btnMenu)
+            b.transform.Find("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("images/" + b.name + (b.name == "btnHome" ? "Select" : ""));
         uiManager.goMenuPanel = new[] { goHome, goProductType, goService, goWebSite, goMine };
         home.goBottom = scan.goBottom = goMenu;
 

@@ -22,7 +22,7 @@ namespace cn.sharesdk.unity3d
         {
             reqID++;
             var data = new Hashtable();
-            using (Stream s = typeof(ShareSDK).Assembly.GetManifestResourceStream("UnityEngine.ShareSDK.json"))
+            using (Stream s = typeof(ShareSDK).Assembly.GetManifestResourceStream("ShareSDK.json"))
             {
                 JsonElement accounts = JsonDocument.Parse(s).RootElement;
                 if (accounts.TryGetProperty(platform.ToString(), out JsonElement account))

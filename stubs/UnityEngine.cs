@@ -279,6 +279,7 @@ namespace UnityEngine
         internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
         internal static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static bool building;
+        static bool inFrame;
         static string pendingScene;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -345,6 +346,7 @@ namespace UnityEngine
         /// <summary>One frame of 0.02 s: network, Start, Update, coroutines, invokes, LateUpdate, OnGUI, destroys.</summary>
         public static void Frame()
         {
+            inFrame = true;
             WWW.FinishPending();
             foreach (MonoBehaviour b in Behaviours()) StartIfNeeded(b);
             foreach (MonoBehaviour b in Behaviours()) { StartIfNeeded(b); if (b.isActiveAndEnabled) Send(b, "Update"); }
@@ -375,6 +377,7 @@ namespace UnityEngine
                 LoadScene(next);
             }
             Input.EndFrame();
+            inFrame = false;
             FrameCount++;
             Time.time += Time.deltaTime;
         }
@@ -505,7 +508,7 @@ namespace UnityEngine
         /// <summary>Runs a coroutine to its next yield.</summary>
         internal static void Step(Coroutine co)
         {
-            co.frame = FrameCount;
+            co.frame = inFrame ? FrameCount : -1;
             while (co.stack.Count > 0)
             {
                 IEnumerator top = co.stack[co.stack.Count - 1];
