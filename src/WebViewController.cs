@@ -111,9 +111,7 @@ public class WebViewController : MonoBehaviour
             // other value is passed on as a product id.
             if (!message.Args["pro_id"].ToString().Equals("close"))
             {
-                // GameObject.Find only returns active objects, so this path must already be active
-                // at this point.
-                proInfo = GameObject.Find("UI/UI2D/ProductInfo").GetComponent<ProductInfo>();
+                proInfo = GameObject.Find("UI/UI2D").transform.Find("ProductInfo").GetComponent<ProductInfo>();
                 proInfo.gameObject.SetActive(true);
                 proInfo.WebViewCallShowProductInfo(message.Args["pro_id"].ToString());
             }
