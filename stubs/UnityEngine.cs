@@ -363,7 +363,8 @@ namespace UnityEngine
                 if (inv.owner) Send(inv.owner, inv.method);
                 else invokes.Remove(inv);
             }
-            tickers.RemoveAll(t => !t());
+            foreach (Func<bool> ticker in tickers.ToList())
+                if (!ticker()) tickers.Remove(ticker);
             foreach (MonoBehaviour b in Behaviours()) if (b.isActiveAndEnabled && b.started) Send(b, "LateUpdate");
             Event.current = Input.guiEvent ?? new Event { type = EventType.Repaint };
             foreach (MonoBehaviour b in Behaviours()) if (b.isActiveAndEnabled && b.started) Send(b, "OnGUI");
