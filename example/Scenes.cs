@@ -142,7 +142,7 @@ public static class Scenes
         chat.servicePrefab = Bubble("ChatService", false);
 
         // 官网
-        GameObject goWebSite = Go(ui2d, "WebSite", false);
+        GameObject goWebSite = Go(ui2d, "WebSitePanel", false);
         goWebSite.AddComponent<WebSiteManager>().webView = goWebSite.AddComponent<WebView>();
 
         // 我的
