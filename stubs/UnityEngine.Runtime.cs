@@ -62,7 +62,6 @@ namespace UnityEngine
             Input.guiEvent = guiEvent;
         }
 
-        internal static void EndFrame() { Clear(); }
         internal static void Clear() { Feed(); }
     }
 

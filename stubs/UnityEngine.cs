@@ -377,7 +377,7 @@ namespace UnityEngine
                 pendingScene = null;
                 LoadScene(next);
             }
-            Input.EndFrame();
+            Input.Clear();
             inFrame = false;
             FrameCount++;
             Time.time += Time.deltaTime;
@@ -397,25 +397,24 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a method of a component by name, as the engine sends a message.</summary>
-        public static object Send(Component c, string message, params object[] args)
+        internal static void Send(Component c, string message)
         {
             var key = (c.GetType(), message);
             if (!methods.TryGetValue(key, out MethodInfo m))
             {
                 for (Type t = c.GetType(); t != null && m == null; t = t.BaseType)
                     m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(x => x.Name == message && x.GetParameters().Length == args.Length);
+                        .FirstOrDefault(x => x.Name == message && x.GetParameters().Length == 0);
                 methods[key] = m;
             }
-            if (m == null) return null;
+            if (m == null) return;
             try
             {
-                return m.Invoke(c, args);
+                m.Invoke(c, null);
             }
             catch (TargetInvocationException e)
             {
                 Debug.Log(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " (" + c.GetType().Name + "." + message + ")");
-                return null;
             }
         }
 
