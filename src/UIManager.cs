@@ -31,6 +31,13 @@ public class UIManager : MonoBehaviour {
     {
         for (int i = 0; i < btnMenu.Length; i++)
         {
+            if (!btnMenu[i].name.Equals(button.name))
+            {
+                goMenuPanel[i].SetActive(false);
+            }
+        }
+        for (int i = 0; i < btnMenu.Length; i++)
+        {
             if (btnMenu[i].name.Equals(button.name))
             {
                 button.Find("Image").GetComponent<Image>().sprite = Resources.Load<Sprite>("images/" + button.name + "Select");

@@ -54,6 +54,12 @@ public class MenuAndHomeTests
             Assert.Equal("btnMineSelect", Sprite(UI + "Menu/btnMine/Image"));
             Assert.Equal("btnHome", Sprite(UI + "Menu/btnHome/Image"));
             Assert.Equal(0.764151f, Get<Text>(UI + "Menu/btnMine/Text").color.g);
+
+            // Leaving the service panel by another menu button: its OnDisable goes back to Home first.
+            app.Do("click " + UI + "Menu/btnService", "click " + UI + "Menu/btnProductType");
+            Assert.NotNull(Active(UI + "ProductType"));
+            Assert.Null(Active(UI + "Home"));
+            Assert.Equal("btnHome", Sprite(UI + "Menu/btnHome/Image"));
         }
     }
 
