@@ -33,6 +33,7 @@ public class RoomInfo : MonoBehaviour {
         WWWForm form = new WWWForm();
         form.AddField("action", "room_info");
         form.AddField("id", roomID);
+        form.AddField("member_id", member.UserID == null ? "-1" : member.UserID);
         WWW post = new WWW(Common.serverURL + "Ajax/AjaxCommon.ashx", form);
         yield return post;
 
@@ -44,16 +45,17 @@ public class RoomInfo : MonoBehaviour {
             // an empty string.
             roomURL = Common.serverURL + jdInfo[0]["panorama_url"].ToString() + "&collect=" + jdInfo[0]["collect"].ToString() + "&member_id=" + member.UserID;
             webView.ShowWebURL(roomURL, "roomWebView", true, 0.3f);
+            btnCollect.GetComponent<Image>().sprite = Resources.Load<Sprite>(jdInfo[0]["collect"].ToString().Equals("1") ? "images/selectCollect" : "images/collect");
         }
     }
 
     private void btnCollect_Click()
     {
-        // Not signed in: open the login panel and hide this one instead of saving.
+        // Not signed in: open the login panel and close this room instead of saving.
         if (member.JDMemberInfo == null)
         {
             member.userLogin.gameObject.SetActive(true);
-            gameObject.SetActive(false);
+            btnClose_Click();
             return;
         }
 

@@ -33,13 +33,22 @@ public class RoomTests
     {
         using (var app = new App())
         {
-            app.Do("click " + Room, "click " + UI + "RoomInfo/btnCollect");
+            app.Do("click " + Room, "wait 0.4", "click " + UI + "RoomInfo/btnCollect");
             Assert.NotNull(Active(Login + "btnLogin"));
             Assert.Null(Active(UI + "RoomInfo"));
+            Assert.Null(Active("roomWebView"));
+            Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
             app.LogIn();
             app.Do("click " + UI + "Menu/btnHome", "click " + Room, "wait 0.4");
             Assert.EndsWith("&member_id=1", Get<UniWebView>("roomWebView").Url);
             app.Do("click " + UI + "RoomInfo/btnCollect");
+            Assert.Equal("selectCollect", Sprite(UI + "RoomInfo/btnCollect"));
+
+            // Each room opens with its own favourite state, in the icon and the panorama URL.
+            app.Do("click " + UI + "RoomInfo/btnClose", "click " + Room.Replace("&2", "&3"), "wait 0.4");
+            Assert.Equal("collect", Sprite(UI + "RoomInfo/btnCollect"));
+            app.Do("click " + UI + "RoomInfo/btnClose", "click " + Room, "wait 0.4");
+            Assert.Contains("&collect=1&", Get<UniWebView>("roomWebView").Url);
             Assert.Equal("selectCollect", Sprite(UI + "RoomInfo/btnCollect"));
             app.Do("click " + UI + "RoomInfo/btnCollect");
             Assert.Equal("collect", Sprite(UI + "RoomInfo/btnCollect"));
