@@ -122,7 +122,7 @@ public class AVProVideo : MonoBehaviour
             videoSeekSlider.value = (float)setVideoSeekSliderValue;
 
             // For example, 3725000 ms gives 3725 s, then 62 min 5 s, then 1 h 2 min 5 s. The
-            // current parts are reset every frame.
+            // current and total parts are reset every frame.
             curSecond = (int)(curSeconds / 1000);
             curMinute = 0;
             curHour = 0;
@@ -138,6 +138,8 @@ public class AVProVideo : MonoBehaviour
             }
 
             sumSecond = (int)(sumSeconds / 1000);
+            sumMinute = 0;
+            sumHour = 0;
             if (sumSecond >= 60)
             {
                 sumMinute = sumSecond / 60;

@@ -139,6 +139,10 @@ public class ProductTests
             Assert.Equal(ScaleMode.FitInside, Get<DisplayUGUI>(Video)._scaleMode);
             app.Do("click " + UI + "ProductInfo/btnClose");
             Assert.Null(GameObject.Find("PatientMonitor"));
+
+            // A shorter video after the long one: its total keeps no hours of the first.
+            app.Do("click " + Product.Replace("&3", "&1"), "wait 1");
+            Assert.Equal("0:0:1/0:1:30", Text(Video + "/lblTime"));
         }
     }
 }
