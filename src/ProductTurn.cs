@@ -62,8 +62,7 @@ public class ProductTurn : MonoBehaviour{
                     {
                         return;
                     }
-                    // This negates rather than forcing a sign: 20 becomes -20, and -20 becomes 20.
-                    xSpeed = xSpeed * -1;
+                    xSpeed = -Mathf.Abs(xSpeed);
                     currentVector = slideVector.right;
                 }
                 else if (upOrDown > leftOrRight && upOrDown < -leftOrRight)  //left 

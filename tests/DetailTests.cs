@@ -197,6 +197,8 @@ public class ModelTests
             Assert.True(turn.transform.localEulerAngles.y > 0);
             app.Do("drag 300 0 100 0");
             Assert.Equal(-20, turn.xSpeed);
+            app.Do("drag 300 0 100 0");
+            Assert.Equal(-20, turn.xSpeed);
             app.Do("drag 100 0 300 0");
             Assert.Equal(20, turn.xSpeed);
         }
