@@ -157,6 +157,7 @@ public class ProductInfo : MonoBehaviour {
             Destroy(tfModelParent.GetChild(i).gameObject);
         }
         avProVideo.CloseVideo();
+        Common.subMemuName = string.Empty;
         gameObject.SetActive(false);
 
         if (isRoomOpen && Common.isPhone)
@@ -187,11 +188,11 @@ public class ProductInfo : MonoBehaviour {
 
     private void btnCollect_Click()
     {
-        // Not signed in: open the login panel and hide this one instead of saving.
+        // Not signed in: hide this one, then open the login panel, instead of saving.
         if (member.JDMemberInfo == null)
         {
-            member.userLogin.gameObject.SetActive(true);
             gameObject.SetActive(false);
+            member.userLogin.gameObject.SetActive(true);
             return;
         }
 

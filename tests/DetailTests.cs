@@ -87,6 +87,8 @@ public class ProductTests
         {
             app.Do("click " + Product, "click " + UI + "ProductInfo/btnCollect");
             Assert.NotNull(Active(Login + "btnLogin"));
+            app.Do("key Escape");
+            Assert.Null(Active(Login + "btnLogin"));
             app.LogIn();
             app.Do("click " + UI + "Menu/btnHome", "click " + Product, "click " + UI + "ProductInfo/btnCollect");
             Assert.Equal("selectCollect", Sprite(UI + "ProductInfo/btnCollect"));
@@ -237,7 +239,7 @@ public class BackKeyAndMaskTests
             app.Do("click " + UI + "Menu/btnMine", "click " + UI + "Mine/btnLogin", "key Escape");
             Assert.Null(Active(Login + "btnLogin"));
             Assert.Equal("", Tip);
-            app.Do("wait 2.1", "key Escape");
+            app.Do("wait 2.1", "click " + UI + "Menu/btnHome", "click " + ProductTests.Product, "click " + UI + "ProductInfo/btnClose", "key Escape");
             Assert.Equal("再按一次退出", Tip);
             Assert.False(Player.QuitRequested);
             app.Do("wait 2.1", "key Escape");
