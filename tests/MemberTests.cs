@@ -102,12 +102,13 @@ public class MemberTests
         string dir = NewDataDir();
         using (var app = new App("--data", dir))
         {
-            app.LogIn();
+            app.Do("click " + UI + "Menu/btnMine", "click " + UI + "Mine/btnLogin", "toggle " + Login + "cbUserSelect on", "click " + Login + "btnWXLogin");
         }
         using (var app = new App("--data", dir))
         {
             app.Do("click " + UI + "Menu/btnMine");
-            Assert.Equal("13800000000", Text(UI + "Mine/lblTitle"));
+            Assert.Equal("微信用户", Text(UI + "Mine/lblTitle"));
+            Assert.Equal("32x32", Sprite(UI + "Mine/imgHead"));
             app.Do("click " + UI + "Mine/btnCancel", "click " + UI + "MemberPanel/CancelPanel/btnClose");
             Assert.NotNull(Active(UI + "Mine/btnCancel"));
             app.Do("click " + UI + "Mine/btnCancel", "click " + UI + "MemberPanel/CancelPanel/btnConfirm");

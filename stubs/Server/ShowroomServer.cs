@@ -2,7 +2,8 @@
 // form field "action"), the files under BelratroDevice3D/ and the map service's IP location
 // (/location/ip). ASP.NET Core on 127.0.0.1; it is also the engine's proxy, so it answers by path
 // whatever host a request names. Lists come from data.json; members, favourites and requirements
-// are kept in memory.
+// are kept in a JSON state file that the host names, loaded at the start and written after each
+// change (in memory only when none is named).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,21 +24,24 @@ public sealed class ShowroomServer : IDisposable
     readonly WebApplication app;
     readonly string filesDir;
     readonly JsonNode data;
+    readonly string stateFile;
     readonly List<JsonObject> members = new List<JsonObject>();
     readonly List<(int member, string type, int item)> favourites = new List<(int, string, int)>();
     readonly List<(int member, string product, string functional)> requirements = new List<(int, string, string)>();
 
     public int Port { get; private set; }
 
-    /// <summary>Starts on 127.0.0.1:port (0: a free port) with data.json and files/ from dataDir.</summary>
-    public static ShowroomServer Start(int port, string dataDir = null)
+    /// <summary>Starts on 127.0.0.1:port (0: a free port) with data.json and files/ from dataDir, and its state in stateFile.</summary>
+    public static ShowroomServer Start(int port, string dataDir = null, string stateFile = null)
     {
-        return new ShowroomServer(port, dataDir ?? AppContext.BaseDirectory);
+        return new ShowroomServer(port, dataDir ?? AppContext.BaseDirectory, stateFile);
     }
 
-    ShowroomServer(int port, string dataDir)
+    ShowroomServer(int port, string dataDir, string stateFile)
     {
         data = JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "data.json")));
+        this.stateFile = stateFile;
+        if (stateFile != null && File.Exists(stateFile)) Load();
         filesDir = Path.GetFullPath(Path.Combine(dataDir, "files"));
         WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
@@ -82,11 +86,13 @@ public sealed class ShowroomServer : IDisposable
                 if (m == null) return "0";
                 foreach (string key in new[] { "type", "name", "hospital", "company_name", "department", "title", "post", "phone" })
                     m[key] = field(key);
+                Save();
                 return Json(new[] { m });
             case "requirement":
                 m = FindMember(field("member_id"));
                 if (m == null || field("pro_requirements") == "" && field("functional_requirements") == "") return "0";
                 requirements.Add(((int)m["id"], field("pro_requirements"), field("functional_requirements")));
+                Save();
                 return "1";
             case "add_collect":
                 return AddCollect(FindMember(field("member_id")), field("type"), field("type") == "1" ? field("room_id") : field("pro_id"));
@@ -136,6 +142,7 @@ public sealed class ShowroomServer : IDisposable
                 ["hospital"] = "", ["department"] = "", ["title"] = "", ["company_name"] = "", ["post"] = "", ["phone"] = "",
             };
             members.Add(m);
+            Save();
         }
         return Json(new[] { m });
     }
@@ -146,9 +153,30 @@ public sealed class ShowroomServer : IDisposable
         JsonNode item = type == "1" || type == "2" ? List(type == "1" ? "rooms" : "products").FirstOrDefault(i => i["id"].ToString() == itemId) : null;
         if (m == null || item == null) return "0";
         var key = ((int)m["id"], type, (int)item["id"]);
-        if (favourites.Remove(key)) return "0";
-        favourites.Add(key);
-        return "1";
+        bool removed = favourites.Remove(key);
+        if (!removed) favourites.Add(key);
+        Save();
+        return removed ? "0" : "1";
+    }
+
+    void Load()
+    {
+        JsonNode state = JsonNode.Parse(File.ReadAllText(stateFile));
+        members.AddRange(state["members"].AsArray().Select(m => m.DeepClone().AsObject()));
+        favourites.AddRange(state["favourites"].AsArray().Select(f => ((int)f["member"], (string)f["type"], (int)f["item"])));
+        requirements.AddRange(state["requirements"].AsArray().Select(r => ((int)r["member"], (string)r["product"], (string)r["functional"])));
+    }
+
+    void Save()
+    {
+        if (stateFile == null) return;
+        var state = new JsonObject
+        {
+            ["members"] = new JsonArray(members.Select(m => m.DeepClone()).ToArray()),
+            ["favourites"] = new JsonArray(favourites.Select(f => (JsonNode)new JsonObject { ["member"] = f.member, ["type"] = f.type, ["item"] = f.item }).ToArray()),
+            ["requirements"] = new JsonArray(requirements.Select(r => (JsonNode)new JsonObject { ["member"] = r.member, ["product"] = r.product, ["functional"] = r.functional }).ToArray()),
+        };
+        File.WriteAllText(stateFile, state.ToJsonString(jsonOptions));
     }
 
     bool IsFavourite(string memberId, string type, int item)
