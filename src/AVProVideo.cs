@@ -54,6 +54,7 @@ public class AVProVideo : MonoBehaviour
      ***************************************************************/
     private string path;
     private string videoName;
+    private float playValue;
 
     private void Awake()
     {
@@ -73,6 +74,7 @@ public class AVProVideo : MonoBehaviour
 
         this.path = path;
         this.videoName = videoName;
+        this.playValue = playValue;
 
         mediaPlayerGameObject = new GameObject(videoName);
 
@@ -114,6 +116,13 @@ public class AVProVideo : MonoBehaviour
             float curSeconds = mediaPlayer.Control.GetCurrentTimeMs();
             //总秒数
             float sumSeconds = mediaPlayer.Info.GetDurationMs();
+
+            // The paired player hands over its time; the seek waits until the video is open.
+            if (playValue > 0)
+            {
+                mediaPlayer.Control.Seek(playValue);
+                playValue = 0;
+            }
 
             // This is a 0 to 1 ratio; 30000 of 120000 ms gives 0.25. It is kept so
             // OnVideoSeekSlider can tell this assignment apart from a user drag.
@@ -195,6 +204,7 @@ public class AVProVideo : MonoBehaviour
     {
         // The mask blocks input while the other player loads; MaskMaxMin hides it again 1 s later.
         manager.masker.gameObject.SetActive(true);
+        float playValue = mediaPlayer.Control.GetCurrentTimeMs();
 
         // The button's GameObject name decides the direction. "btnMax" switches to landscape; any
         // other name returns to portrait and also hides the parent.
@@ -209,7 +219,7 @@ public class AVProVideo : MonoBehaviour
                 path, 
                 videoName, 
                 true, 
-                mediaPlayer.Control.GetCurrentTimeMs(), 
+                playValue, 
                 ScaleMode.StretchToFill); 
         }
         else
@@ -224,7 +234,7 @@ public class AVProVideo : MonoBehaviour
                 path,
                 videoName,
                 true,
-                mediaPlayer.Control.GetCurrentTimeMs(),
+                playValue,
                 ScaleMode.FitInside);
         }
 

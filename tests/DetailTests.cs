@@ -136,6 +136,7 @@ public class ProductTests
             Assert.Null(Active(Video));
             app.Do("wait 1");
             Assert.Null(Active(UI + "Masker"));
+            Assert.StartsWith("0:31:", Text(UI + "VideoFull/Video/lblTime"));
             app.Do("click " + UI + "VideoFull/Video/btnMin");
             Assert.Null(Active(UI + "VideoFull"));
             Assert.Equal(ScaleMode.FitInside, Get<DisplayUGUI>(Video)._scaleMode);
@@ -239,7 +240,7 @@ public class BackKeyAndMaskTests
             app.Do("click " + UI + "Menu/btnMine", "click " + UI + "Mine/btnLogin", "key Escape");
             Assert.Null(Active(Login + "btnLogin"));
             Assert.Equal("", Tip);
-            app.Do("wait 2.1", "click " + UI + "Menu/btnHome", "click " + ProductTests.Product, "click " + UI + "ProductInfo/btnClose", "key Escape");
+            app.Do("click " + UI + "Menu/btnHome", "click " + ProductTests.Product, "click " + UI + "ProductInfo/btnClose", "key Escape");
             Assert.Equal("再按一次退出", Tip);
             Assert.False(Player.QuitRequested);
             app.Do("wait 2.1", "key Escape");
