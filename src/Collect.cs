@@ -67,12 +67,14 @@ public class Collect : MonoBehaviour {
 		goRoom.SetActive(true);
 		goProduct.SetActive(false);
 		// Type 1 asks the service for saved showrooms; type 2, in the product handler, asks for
-		// saved products.
+		// saved products. Stopping the other tab's request keeps its items out of this list.
+		StopAllCoroutines();
 		StartCoroutine(GetList(Common.serverURL+"Ajax/AjaxCommon.ashx",1));
 	}
 	void btnProduct_Click(){
 		goRoom.SetActive(false);
 		goProduct.SetActive(true);
+		StopAllCoroutines();
 		StartCoroutine(GetList(Common.serverURL+"Ajax/AjaxCommon.ashx",2));
 	}
 

@@ -101,7 +101,7 @@ public class GetCode : MonoBehaviour
             {
                 if (bitMatrix[y, x])
                 {
-                    texture2d.SetPixel(x, y, UnityEngine.Color.yellow);
+                    texture2d.SetPixel(x, y, UnityEngine.Color.black);
                 }
                 else
                 {

@@ -110,6 +110,7 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white { get { return new Color(1, 1, 1); } }
+        public static Color black { get { return new Color(0, 0, 0); } }
         public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
         public static implicit operator Color32(Color c)
         {

@@ -196,6 +196,12 @@ public class MemberTests
             Assert.Null(Active(collect + "btnRoom/Image"));
             Assert.Equal("多参数监护仪", Text(collect + "Scroll/Content/item&3/Title"));
             Assert.Equal(530, Get<RectTransform>(collect + "Scroll/Content").sizeDelta.y);
+            // Two taps in one frame: only the last tab's list shows.
+            Get<Button>(collect + "btnProduct").onClick.Invoke();
+            Get<Button>(collect + "btnRoom").onClick.Invoke();
+            app.Do("wait 1");
+            Assert.Equal(0, Active(collect + "Scroll/Content").transform.childCount);
+            app.Do("click " + collect + "btnProduct");
             app.Do("click " + collect + "Scroll/Content/item&3");
             Assert.Equal("多参数监护仪", Text(UI + "ProductInfo/lblTitle"));
         }
@@ -217,7 +223,8 @@ public class MemberTests
                 for (int x = 0; x < card.width; x++)
                 {
                     Color32 c = card.GetPixel(x, y);
-                    gray[(card.height - 1 - y) * card.width + x] = (byte)((c.r + 2 * c.g + c.b) / 4);
+                    // A scanner reads a module as dark only below mid grey.
+                    gray[(card.height - 1 - y) * card.width + x] = (byte)((c.r + 2 * c.g + c.b) / 4 < 128 ? 0 : 255);
                 }
             var source = new RGBLuminanceSource(gray, card.width, card.height, RGBLuminanceSource.BitmapFormat.Gray8);
             var bitmap = new BinaryBitmap(new GlobalHistogramBinarizer(source));
