@@ -74,7 +74,8 @@ public class Manager : MonoBehaviour {
 	private void CheckBackKey(){
 		if(Input.GetKeyDown(KeyCode.Escape)){
 			// A countDown of 0 means no press is pending. The first press closes the open sub
-			// panel whose name matches Common.subMemuName, or warns that a second press will quit.
+			// panel whose name matches Common.subMemuName, leaving no press pending, or warns that a
+			// second press will quit.
 			if(countDown == 0){
 				countDown = Time.time;
 				isTiming = true;
@@ -88,6 +89,7 @@ public class Manager : MonoBehaviour {
                         goSubMenus[i].SetActive(false);
 
                         isExit = false;
+                        countDown = 0;
 
                         break;
                     }
