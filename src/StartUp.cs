@@ -38,7 +38,8 @@ public class StartUp : MonoBehaviour {
         form.AddField("action", "version_info");
         WWW post = new WWW(url, form);
         yield return post;
-        if (!post.text.Equals("0"))
+        // Without version info (a failed request, "0" or an empty list) the app starts as it is.
+        if (string.IsNullOrEmpty(post.error) && !post.text.Equals("0"))
         {
             jdVersionInfo = JsonMapper.ToObject(post.text);
             if (jdVersionInfo.Count > 0)
@@ -66,6 +67,14 @@ public class StartUp : MonoBehaviour {
                     }
                 }
             }
+            else
+            {
+                SceneManager.LoadScene("SMain");
+            }
+        }
+        else
+        {
+            SceneManager.LoadScene("SMain");
         }
     }
 
