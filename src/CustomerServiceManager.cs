@@ -101,7 +101,8 @@ public class CustomerServiceManager : MonoBehaviour
         www = new WWW(url);
         yield return www;//等待读取完毕
 
-        // If the location request fails, nothing is posted and no service reply is added.
+        // If the location request fails, nothing is posted and no service reply is added. A reply
+        // without content (an error status) asks with no city.
         if (string.IsNullOrEmpty(www.error))
         {
             var req = JsonMapper.ToObject<ResponseBody>(www.text);
@@ -109,14 +110,14 @@ public class CustomerServiceManager : MonoBehaviour
             //创建表单
             WWWForm form = new WWWForm();
             form.AddField("action", "link_phone");
-            form.AddField("city_name", req.content.address_detail.city);
+            form.AddField("city_name", req.content == null ? string.Empty : req.content.address_detail.city);
 
             //发送带有表单数据的请求到服务器
             www = new WWW(Common.serverURL + "Ajax/AjaxCommon.ashx", form);
             yield return www;//等待读取完毕
-            // The response body is used as the phone number verbatim, and an empty body keeps the
-            // current number.
-            if (!www.text.Equals(string.Empty))
+            // The response body is used as the phone number verbatim, and a failed request or an
+            // empty body keeps the current number.
+            if (string.IsNullOrEmpty(www.error) && !www.text.Equals(string.Empty))
             {
                 phone = www.text;
             }

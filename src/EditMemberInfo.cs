@@ -106,7 +106,7 @@ public class EditMemberInfo : MonoBehaviour
         form.AddField("phone", phone);
         WWW Post = new WWW(url, form);
         yield return Post;
-        if (!Post.text.Equals("0"))
+        if (string.IsNullOrEmpty(Post.error) && !Post.text.Equals("0"))
         {
             member.JDMemberInfo = JsonMapper.ToObject(Post.text);
             this.gameObject.SetActive(false);

@@ -93,9 +93,8 @@ public class ItemListContent : MonoBehaviour {
                 }
             }
 
-            // jdList.Count / 3 is integer division, so Ceil gets a whole number. For example, 7
-            // items gives (2 + 1) * 352 + 20 = 1076.
-            rtPanel.sizeDelta = new Vector2(0, Mathf.Ceil(jdList.Count / 3 + 1) * 352 + 20);
+            // One row per three items. For example, 7 items gives 3 * 352 + 20 = 1076.
+            rtPanel.sizeDelta = new Vector2(0, Mathf.Ceil(jdList.Count / 3f) * 352 + 20);
             rtParent.sizeDelta = new Vector2(0, rtPanel.sizeDelta.y + topHeight);
             if (listBG != null)
             {

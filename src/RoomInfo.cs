@@ -61,7 +61,7 @@ public class RoomInfo : MonoBehaviour {
 
         //未登录状态下跳到登录界面要求登录
 
-        if (jdInfo.Count > 0)
+        if (jdInfo != null && jdInfo.Count > 0)
         {
             StartCoroutine(AddContext(jdInfo[0]["id"].ToString(), member.UserID));
         }

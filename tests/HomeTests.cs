@@ -106,14 +106,14 @@ public class ListTests
             RectTransform rooms = Get<RectTransform>(UI + "Home/Scroll/Content/RoomContent/RoomList");
             Assert.Equal(3, rooms.childCount);
             Assert.Equal(350, Get<GridLayoutGroup>(UI + "Home/Scroll/Content/RoomContent/RoomList").cellSize.x);
-            Assert.Equal((3 / 3 + 1) * 352 + 20, rooms.sizeDelta.y);
+            Assert.Equal(1 * 352 + 20, rooms.sizeDelta.y);
             Assert.Equal(rooms.sizeDelta.y + 450, ((RectTransform)rooms.parent).sizeDelta.y);
             Assert.True(Get<Image>(UI + "Home/Scroll/Content/RoomContent/RoomListBG").enabled);
             app.Do("click " + UI + "Home/btnProduct");
             Transform products = Active(UI + "Home/Scroll/Content/ProductContent/ProductList").transform;
             Assert.Equal(6, products.childCount);
             Assert.Equal(2, products.Cast<Transform>().Count(t => !t.GetComponent<Button>().enabled));
-            Assert.Equal((4 / 3 + 1) * 352 + 20, ((RectTransform)products).sizeDelta.y);
+            Assert.Equal(2 * 352 + 20, ((RectTransform)products).sizeDelta.y);
         }
     }
 
