@@ -25,12 +25,12 @@ public class ARScan : MonoBehaviour
 	}
 	private void OnEnable()
 	{
-		Common.subMemuName = "ScanPanel";
+		Common.subMenuName = "ScanPanel";
 	}
 
 	private void OnDisable()
 	{
-		Common.subMemuName = string.Empty;
+		Common.subMenuName = string.Empty;
 		// Disabling from outside still brings back the bottom bar and home screen and resets phone
 		// orientation.
 		btnClose_Click();

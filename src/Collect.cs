@@ -40,7 +40,7 @@ public class Collect : MonoBehaviour {
 	}
 
 	void OnEnable () {
-		Common.subMemuName = "CollectPanel";
+		Common.subMenuName = "CollectPanel";
 
 		// Without a logged-in member, the login panel is shown and this panel closes itself, so no
 		// list is requested.
@@ -54,7 +54,7 @@ public class Collect : MonoBehaviour {
 
 	void OnDisable(){
 		// Clearing the name tells Manager's back-key handler that no sub panel is open any more.
-		Common.subMemuName = string.Empty;
+		Common.subMenuName = string.Empty;
 		btnClose_Click();
 	}
 

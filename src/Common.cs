@@ -7,7 +7,7 @@ public class Common : MonoBehaviour
     private string filePath = "/sdcard/Belratro/";
     public static bool isPhone = true;
 	public static string serverURL = "http://203.0.113.10/BelratroDevice3D/";
-    public static string subMemuName = string.Empty;
+    public static string subMenuName = string.Empty;
 
     /// <summary>
     /// Resolves filename inside a folder named dic next to the platform's data folder, creating

@@ -63,12 +63,12 @@ public class CustomerServiceManager : MonoBehaviour
     private void OnEnable()
     {
         // Marks this panel as the open sub-menu while it is enabled.
-        Common.subMemuName = "ServicePanel";
+        Common.subMenuName = "ServicePanel";
     }
 
     private void OnDisable()
     {
-        Common.subMemuName = string.Empty;
+        Common.subMenuName = string.Empty;
         // Any way of disabling the panel also switches the UI back to menu 0.
         btnClose_Click();
     }

@@ -67,7 +67,7 @@ public class EditMemberInfo : MonoBehaviour
 
     private void OnEnable()
     {
-        Common.subMemuName = "MemberInfoPanel";
+        Common.subMenuName = "MemberInfoPanel";
         if (member.JDMemberInfo == null)
         {
             member.userLogin.gameObject.SetActive(true);
@@ -86,7 +86,7 @@ public class EditMemberInfo : MonoBehaviour
 
     private void OnDisable()
     {
-        Common.subMemuName = string.Empty;
+        Common.subMenuName = string.Empty;
         btnClose_Click();
     }
 

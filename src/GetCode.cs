@@ -26,7 +26,7 @@ public class GetCode : MonoBehaviour
 
     private void OnEnable()
     {
-        Common.subMemuName = "CodePanel";
+        Common.subMenuName = "CodePanel";
         if (member.JDMemberInfo == null)
         {
             member.userLogin.gameObject.SetActive(true);
@@ -39,7 +39,7 @@ public class GetCode : MonoBehaviour
 
     private void OnDisable()
     {
-        Common.subMemuName = string.Empty;
+        Common.subMenuName = string.Empty;
         btnClose_Click();
     }
 

@@ -74,7 +74,7 @@ public class Manager : MonoBehaviour {
 	private void CheckBackKey(){
 		if(Input.GetKeyDown(KeyCode.Escape)){
 			// A countDown of 0 means no press is pending. The first press closes the open sub
-			// panel whose name matches Common.subMemuName, leaving no press pending, or warns that a
+			// panel whose name matches Common.subMenuName, leaving no press pending, or warns that a
 			// second press will quit.
 			if(countDown == 0){
 				countDown = Time.time;
@@ -84,7 +84,7 @@ public class Manager : MonoBehaviour {
 
                 for (int i = 0; i < goSubMenus.Length; i++)
                 {
-                    if (goSubMenus[i].name.Equals(Common.subMemuName))
+                    if (goSubMenus[i].name.Equals(Common.subMenuName))
                     {
                         goSubMenus[i].SetActive(false);
 

@@ -48,7 +48,7 @@ public class ProductInfo : MonoBehaviour {
         // afterwards.
         isMaxModel = false;
 
-        Common.subMemuName = "ProductInfo";
+        Common.subMenuName = "ProductInfo";
 
         avProVideo.PlayVideo();
     }
@@ -157,7 +157,7 @@ public class ProductInfo : MonoBehaviour {
             Destroy(tfModelParent.GetChild(i).gameObject);
         }
         avProVideo.CloseVideo();
-        Common.subMemuName = string.Empty;
+        Common.subMenuName = string.Empty;
         gameObject.SetActive(false);
 
         if (isRoomOpen && Common.isPhone)

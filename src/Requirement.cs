@@ -25,7 +25,7 @@ public class Requirement : MonoBehaviour
 
     private void OnEnable()
     {
-        Common.subMemuName = "RequirementsPanel";
+        Common.subMenuName = "RequirementsPanel";
         if (member.JDMemberInfo == null)
         {
             member.userLogin.gameObject.SetActive(true);
@@ -36,7 +36,7 @@ public class Requirement : MonoBehaviour
 
     private void OnDisable()
     {
-        Common.subMemuName = string.Empty;
+        Common.subMenuName = string.Empty;
         btnClose_Click();
     }
 

@@ -42,12 +42,12 @@ public class UserLogin : MonoBehaviour, SMSSDKHandler
 
     private void OnEnable()
     {
-        Common.subMemuName = "LoginPanel";
+        Common.subMenuName = "LoginPanel";
     }
 
     private void OnDisable()
     {
-        Common.subMemuName = string.Empty;
+        Common.subMenuName = string.Empty;
         btnClose_Click();
     }
 

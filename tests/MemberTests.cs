@@ -138,7 +138,7 @@ public class MemberTests
             for (int i = 0; i < 4; i++)
             {
                 app.Do("click " + UI + "Mine/" + buttons[i]);
-                Assert.Equal(panels[i], Common.subMemuName);
+                Assert.Equal(panels[i], Common.subMenuName);
                 app.Do("click " + UI + "MemberPanel/" + panels[i] + "/btnClose");
                 Assert.Null(Active(UI + "MemberPanel/" + panels[i]));
             }
