@@ -67,7 +67,7 @@ public class AVProVideo : MonoBehaviour
     /// The parent and this object are activated first, so the display is added to an active
     /// hierarchy. The MediaPlayer lives on a new GameObject named after the video.
     /// </summary>
-    public void CreateVideoPlayer(string path, string videoName, bool loop, float playValue, ScaleMode scaleModel)
+    public void CreateVideoPlayer(string path, string videoName, bool loop, float playValue, ScaleMode scaleMode)
     {
         transform.parent.gameObject.SetActive(true);
         gameObject.SetActive(true);
@@ -89,7 +89,7 @@ public class AVProVideo : MonoBehaviour
         // matched by a CloseVideo call.
         guiObject = gameObject.AddComponent<DisplayUGUI>();
         guiObject._mediaPlayer = mediaPlayer;
-        guiObject._scaleMode = scaleModel;
+        guiObject._scaleMode = scaleMode;
         guiObject.rectTransform.localScale = Vector3.one;
         guiObject.rectTransform.pivot = new Vector2(0.5f, 0.5f); 
 
@@ -113,9 +113,9 @@ public class AVProVideo : MonoBehaviour
         if (mediaPlayer && mediaPlayer.Info != null && mediaPlayer.Info.GetDurationMs() > 0f)
         {
             //当前秒数
-            float curSeconds = mediaPlayer.Control.GetCurrentTimeMs();
+            float curMilliseconds = mediaPlayer.Control.GetCurrentTimeMs();
             //总秒数
-            float sumSeconds = mediaPlayer.Info.GetDurationMs();
+            float sumMilliseconds = mediaPlayer.Info.GetDurationMs();
 
             // The paired player hands over its time; the seek waits until the video is open.
             if (playValue > 0)
@@ -126,13 +126,13 @@ public class AVProVideo : MonoBehaviour
 
             // This is a 0 to 1 ratio; 30000 of 120000 ms gives 0.25. It is kept so
             // OnVideoSeekSlider can tell this assignment apart from a user drag.
-            setVideoSeekSliderValue = curSeconds / mediaPlayer.Info.GetDurationMs(); 
+            setVideoSeekSliderValue = curMilliseconds / mediaPlayer.Info.GetDurationMs(); 
 
             videoSeekSlider.value = (float)setVideoSeekSliderValue;
 
             // For example, 3725000 ms gives 3725 s, then 62 min 5 s, then 1 h 2 min 5 s. The
             // current and total parts are reset every frame.
-            curSecond = (int)(curSeconds / 1000);
+            curSecond = (int)(curMilliseconds / 1000);
             curMinute = 0;
             curHour = 0;
             if (curSecond >= 60)
@@ -146,7 +146,7 @@ public class AVProVideo : MonoBehaviour
                 curMinute = curMinute % 60;
             }
 
-            sumSecond = (int)(sumSeconds / 1000);
+            sumSecond = (int)(sumMilliseconds / 1000);
             sumMinute = 0;
             sumHour = 0;
             if (sumSecond >= 60)

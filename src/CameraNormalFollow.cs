@@ -154,11 +154,11 @@ public class CameraNormalFollow : MonoBehaviour
     bool isEnlarge(Vector2 oP1, Vector2 oP2, Vector2 nP1, Vector2 nP2)
     {
         //函数传入上一次触摸两点的位置，与本次触摸两点的位置计算出用户的手势 
-        float leng1 = Mathf.Sqrt((oP1.x - oP2.x) * (oP1.x - oP2.x) + (oP1.y - oP2.y) * (oP1.y - oP2.y));
-        float leng2 = Mathf.Sqrt((nP1.x - nP2.x) * (nP1.x - nP2.x) + (nP1.y - nP2.y) * (nP1.y - nP2.y));
+        float oldLength = Mathf.Sqrt((oP1.x - oP2.x) * (oP1.x - oP2.x) + (oP1.y - oP2.y) * (oP1.y - oP2.y));
+        float newLength = Mathf.Sqrt((nP1.x - nP2.x) * (nP1.x - nP2.x) + (nP1.y - nP2.y) * (nP1.y - nP2.y));
 
         // Equal spacing counts as shrinking and returns false.
-        if (leng1 < leng2)
+        if (oldLength < newLength)
         {
             //放大手势 
             return true;

@@ -10,21 +10,21 @@ public class Common : MonoBehaviour
     public static string subMenuName = string.Empty;
 
     /// <summary>
-    /// Resolves filename inside a folder named dic next to the platform's data folder, creating
+    /// Resolves filename inside the given folder next to the platform's data folder, creating
     /// that folder first if it is absent.
     /// </summary>
-    public static string PathForFile(string filename, string dic)
+    public static string PathForFile(string filename, string folder)
     {
         string path = string.Empty;
 
         if (RuntimePlatform.IPhonePlayer == Application.platform)
         {
             // Drops five characters and then the last path segment before adding Documents, e.g.
-            // "/a/b/Documents" becomes "/a/b/Docu", then "/a/b", then "/a/b/Documents/dic".
+            // "/a/b/Documents" becomes "/a/b/Docu", then "/a/b", then "/a/b/Documents/folder".
             path = Application.persistentDataPath.Substring(0, Application.persistentDataPath.Length - 5);
             path = path.Substring(0, path.LastIndexOf('/'));
             path = Path.Combine(path, "Documents");
-            path = Path.Combine(path, dic);
+            path = Path.Combine(path, folder);
 
             if (!Directory.Exists(path))
             {
@@ -35,10 +35,10 @@ public class Common : MonoBehaviour
         }
         else if (RuntimePlatform.Android == Application.platform)
         {
-            // Uses the parent of persistentDataPath, e.g. "/x/files" gives "/x/dic".
+            // Uses the parent of persistentDataPath, e.g. "/x/files" gives "/x/folder".
             path = Application.persistentDataPath;
             path = path.Substring(0, path.LastIndexOf('/'));
-            path = Path.Combine(path, dic);
+            path = Path.Combine(path, folder);
 
             if (!Directory.Exists(path))
             {
@@ -48,10 +48,10 @@ public class Common : MonoBehaviour
             return Path.Combine(path, filename);
         }
 
-        // Other platforms use the parent of dataPath, e.g. "/proj/Assets" gives "/proj/dic".
+        // Other platforms use the parent of dataPath, e.g. "/proj/Assets" gives "/proj/folder".
         path = Application.dataPath;
         path = path.Substring(0, path.LastIndexOf('/'));
-        path = Path.Combine(path, dic);
+        path = Path.Combine(path, folder);
 
         if (!Directory.Exists(path))
         {

@@ -74,10 +74,10 @@ public class ControlChatRoom : MonoBehaviour
             strs.Clear();
             inputfield.text = string.Empty;
             Debug.Log(man.transform.Find("ImgContent/Text").GetComponent<RectTransform>().rect.width);
-            float a = man.transform.Find("ImgContent/Text").GetComponent<Text>().preferredWidth;
+            float textWidth = man.transform.Find("ImgContent/Text").GetComponent<Text>().preferredWidth;
             // Once the text is as wide as the bubble, width stops following the text and height
             // follows it instead, so further lines stack downward.
-            if (a >= man.GetComponent<RectTransform>().rect.width)
+            if (textWidth >= man.GetComponent<RectTransform>().rect.width)
             {
                 man.transform.Find("ImgContent/Text").GetComponent<ContentSizeFitter>().horizontalFit = ContentSizeFitter.FitMode.Unconstrained;
                 man.transform.Find("ImgContent/Text").GetComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;

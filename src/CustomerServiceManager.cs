@@ -82,14 +82,14 @@ public class CustomerServiceManager : MonoBehaviour
 
     private void AddService()
     {
-        RectTransform goSeviceInfo = Instantiate(goService).GetComponent<RectTransform>();
-        goSeviceInfo.SetParent(tfContentParent);
-        Text lblServeSend = goSeviceInfo.transform.Find("ImgContent/btnCall/Text").GetComponent<Text>();
+        RectTransform goServiceInfo = Instantiate(goService).GetComponent<RectTransform>();
+        goServiceInfo.SetParent(tfContentParent);
+        Text lblServiceSend = goServiceInfo.transform.Find("ImgContent/btnCall/Text").GetComponent<Text>();
 
-        lblServeSend.text = "您好！该功能还未开放，为您带来不便实属抱歉，详情您可致电<color=#FFC714>" + phone + " </color>直接进行咨询。";
+        lblServiceSend.text = "您好！该功能还未开放，为您带来不便实属抱歉，详情您可致电<color=#FFC714>" + phone + " </color>直接进行咨询。";
         // The same number goes into both the visible text and the call button, so the two always
         // match.
-        goSeviceInfo.transform.Find("ImgContent/btnCall").GetComponent<CallTel>().PhoneNumber = phone;
+        goServiceInfo.transform.Find("ImgContent/btnCall").GetComponent<CallTel>().PhoneNumber = phone;
     }
 
     /// <summary>

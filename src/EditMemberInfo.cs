@@ -104,11 +104,11 @@ public class EditMemberInfo : MonoBehaviour
         form.AddField("title", title);
         form.AddField("post", post);
         form.AddField("phone", phone);
-        WWW Post = new WWW(url, form);
-        yield return Post;
-        if (string.IsNullOrEmpty(Post.error) && !Post.text.Equals("0"))
+        WWW www = new WWW(url, form);
+        yield return www;
+        if (string.IsNullOrEmpty(www.error) && !www.text.Equals("0"))
         {
-            member.JDMemberInfo = JsonMapper.ToObject(Post.text);
+            member.JDMemberInfo = JsonMapper.ToObject(www.text);
             this.gameObject.SetActive(false);
         }
     }

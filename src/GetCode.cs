@@ -50,7 +50,7 @@ public class GetCode : MonoBehaviour
 
     private void DrawQRCode(string formatStr)
     {
-        Texture2D t2d = GenerateQRImage2(formatStr, 320, 320);
+        Texture2D t2d = GenerateQRImage(formatStr, 320, 320);
 
         riCode.texture = t2d;
     }
@@ -84,14 +84,14 @@ public class GetCode : MonoBehaviour
         return t2d;
     }
 
-    private Texture2D GenerateQRImage2(string content, int width, int height)
+    private Texture2D GenerateQRImage(string content, int width, int height)
     {
-        MultiFormatWriter write = new MultiFormatWriter();
+        MultiFormatWriter writer = new MultiFormatWriter();
         System.Collections.Generic.Dictionary<EncodeHintType, object> hints = new System.Collections.Generic.Dictionary<EncodeHintType, object>();
         hints.Add(EncodeHintType.CHARACTER_SET, "UTF-8");
         hints.Add(EncodeHintType.MARGIN, 1);
         hints.Add(EncodeHintType.ERROR_CORRECTION, ZXing.QrCode.Internal.ErrorCorrectionLevel.M);
-        BitMatrix bitMatrix = write.encode(content, BarcodeFormat.QR_CODE, width, height, hints);
+        BitMatrix bitMatrix = writer.encode(content, BarcodeFormat.QR_CODE, width, height, hints);
         int w = bitMatrix.Width;
         int h = bitMatrix.Height;
         Texture2D texture2d = new Texture2D(w, h);

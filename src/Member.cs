@@ -64,11 +64,11 @@ public class Member : MonoBehaviour
         form.AddField("user_name", userName);
         form.AddField("nick_name", nickName);
         form.AddField("head_icon", headIcon);
-        WWW Post = new WWW(url, form);
-        yield return Post;
-        if (!Post.text.Equals("0"))
+        WWW post = new WWW(url, form);
+        yield return post;
+        if (!post.text.Equals("0"))
         {
-            JDMemberInfo = JsonMapper.ToObject(Post.text);
+            JDMemberInfo = JsonMapper.ToObject(post.text);
             if (JDMemberInfo.Count > 0)
             {
                 string name = jdMemberInfo[0]["name"].ToString();
@@ -86,8 +86,8 @@ public class Member : MonoBehaviour
 
     private void StartLogin(string userName, string headIcon)
     {
-        string userHead = Common.ReadFileString("member.txt");
-        if (!userHead.Equals(userName))
+        string savedUserName = Common.ReadFileString("member.txt");
+        if (!savedUserName.Equals(userName))
         {
             Common.WriteFileString("member.txt", userName);
         }

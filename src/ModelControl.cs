@@ -20,9 +20,9 @@ public class ModelControl : MonoBehaviour
         //单指触控旋转
         if (Input.touchCount == 1)
         {
-            Touch TouchRect = Input.GetTouch(0);
-            Vector2 TouchAmount = TouchRect.deltaPosition;
-            transform.Rotate(Vector3.down * TouchAmount.x * 0.2f, Space.Self);
+            Touch touch = Input.GetTouch(0);
+            Vector2 touchAmount = touch.deltaPosition;
+            transform.Rotate(Vector3.down * touchAmount.x * 0.2f, Space.Self);
             return;
         }
         //第二根手指
@@ -39,9 +39,9 @@ public class ModelControl : MonoBehaviour
         //计算老的两点距离旧的距离
         float oldDistance = Vector2.Distance(oldTouch1.position, oldTouch2.position);
         //计算老的两点距离新的距离
-        float newDistant = Vector2.Distance(newTouch1.position, newTouch2.position);
+        float newDistance = Vector2.Distance(newTouch1.position, newTouch2.position);
         //两个两个距离之差，为正般是放大，为负般是缩小
-        float offset = newDistant - oldDistance;
+        float offset = newDistance - oldDistance;
         float tempScale = offset / 500;
         Vector3 tempScaleNow = this.transform.localScale;
         Vector3 tempScaleNext = new Vector3(tempScaleNow.x + tempScale, tempScaleNow.y + tempScale, tempScaleNow.z + tempScale);

@@ -200,11 +200,11 @@ public class ProductInfo : MonoBehaviour {
 
         if (jdInfo != null && jdInfo.Count > 0)
         {
-            StartCoroutine(AddContext(jdInfo[0]["id"].ToString(), member.UserID));
+            StartCoroutine(AddCollect(jdInfo[0]["id"].ToString(), member.UserID));
         }
     }
 
-    private IEnumerator AddContext(string proID, string memberID)
+    private IEnumerator AddCollect(string proID, string memberID)
     {
         WWWForm form = new WWWForm();
         form.AddField("action", "add_collect");

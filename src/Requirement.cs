@@ -52,9 +52,9 @@ public class Requirement : MonoBehaviour
         form.AddField("member_id", id);
         form.AddField("pro_requirements", proReq);
         form.AddField("functional_requirements", funReq);
-        WWW Post = new WWW(url, form);
-        yield return Post;
-        if (Post.text.Equals("1"))
+        WWW post = new WWW(url, form);
+        yield return post;
+        if (post.text.Equals("1"))
         {
             gameObject.SetActive(false);
         }

@@ -63,11 +63,11 @@ public class RoomInfo : MonoBehaviour {
 
         if (jdInfo != null && jdInfo.Count > 0)
         {
-            StartCoroutine(AddContext(jdInfo[0]["id"].ToString(), member.UserID));
+            StartCoroutine(AddCollect(jdInfo[0]["id"].ToString(), member.UserID));
         }
     }
 
-    private IEnumerator AddContext(string roomID, string memberID)
+    private IEnumerator AddCollect(string roomID, string memberID)
     {
         WWWForm form = new WWWForm();
         form.AddField("action", "add_collect");

@@ -11,7 +11,7 @@ public class StartUp : MonoBehaviour {
     public Text lblProcessText;
     public Text lblNum;
 
-    private byte[] btScene;
+    private byte[] btApk;
     private int sumCount;
     private int loadCount;
     private AndroidJavaClass javaClass;
@@ -97,8 +97,8 @@ public class StartUp : MonoBehaviour {
             if (www.isDone)
             {
                 lblProcessText.text = "100%";
-                btScene = www.bytes;
-                Common.SaveNativeFile(btScene, Common.PathForFile(fileName, "Belratro"));
+                btApk = www.bytes;
+                Common.SaveNativeFile(btApk, Common.PathForFile(fileName, "Belratro"));
                 Resources.UnloadUnusedAssets();
                 www.Dispose();
                 javaClass.CallStatic<bool>("installAPK", Common.PathForFile(fileName, "Belratro"));
