@@ -128,7 +128,7 @@ public class AVProVideo : MonoBehaviour
             // OnVideoSeekSlider can tell this assignment apart from a user drag.
             setVideoSeekSliderValue = curMilliseconds / mediaPlayer.Info.GetDurationMs(); 
 
-            videoSeekSlider.value = (float)setVideoSeekSliderValue;
+            videoSeekSlider.value = setVideoSeekSliderValue;
 
             // For example, 3725000 ms gives 3725 s, then 62 min 5 s, then 1 h 2 min 5 s. The
             // current and total parts are reset every frame.
@@ -137,7 +137,7 @@ public class AVProVideo : MonoBehaviour
             curHour = 0;
             if (curSecond >= 60)
             {
-                curMinute =(int)curSecond / 60;
+                curMinute = curSecond / 60;
                 curSecond = curSecond % 60;
             }
             if (curMinute >= 60)
@@ -239,7 +239,6 @@ public class AVProVideo : MonoBehaviour
         }
 
         /*************************************************************** 
-         * 解决问题：1.12.21.02
          * 从视频页面，点击进入视频教程页面的时候
          * 同步关闭视频，销毁视频对象，但是不销毁此脚本
          ***************************************************************/
@@ -335,7 +334,6 @@ public class AVProVideo : MonoBehaviour
     }
 
     /*************************************************************** 
-     * 解决问题：1.12.21.02
      * 从视频页面，点击进入视频教程页面的时候
      * 同步关闭视频，销毁视频对象，但是不销毁此脚本
      * 所以这里使用Controller脚本管理mask的开启与关闭，

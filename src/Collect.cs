@@ -101,7 +101,7 @@ public class Collect : MonoBehaviour {
 			rtParent.sizeDelta = new Vector2(rtParent.sizeDelta.x, Mathf.Ceil(jdList.Count / 2f) * 530);
 
 			for(int i=0; i<jdList.Count; i++){
-				GameObject go = Instantiate(goItem) as GameObject;
+				GameObject go = Instantiate(goItem);
 				go.GetComponent<RectTransform>().SetParent(tfParent);
 				// The object name carries the item id after an "&".
 				go.name = "item&" + jdList[i]["id"].ToString();

@@ -82,7 +82,7 @@ public class Common : MonoBehaviour
             // Any failure is logged and the method returns null, so callers must check for null.
             print(e.Message);
         }
-        return null as Texture2D;
+        return null;
     }
 
     /// <summary>

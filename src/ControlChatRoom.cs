@@ -59,11 +59,11 @@ public class ControlChatRoom : MonoBehaviour
             {
                 // Only a chunk that still has more text after it gets a trailing line break, so
                 // the last line never ends with one.
-                if (inputfield.text.Substring(i*20).Length > singleLength)
+                if (inputfield.text.Substring(i * singleLength).Length > singleLength)
                 {
-                    strs.Add(inputfield.text.Substring(i * 20, 20) + "\n");                   
+                    strs.Add(inputfield.text.Substring(i * singleLength, singleLength) + "\n");                   
                 }
-                else strs.Add(inputfield.text.Substring(i * 20));
+                else strs.Add(inputfield.text.Substring(i * singleLength));
             }
             foreach (string su in strs)
             {

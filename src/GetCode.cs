@@ -50,9 +50,7 @@ public class GetCode : MonoBehaviour
 
     private void DrawQRCode(string formatStr)
     {
-        Texture2D t2d = GenerateQRImage(formatStr, 320, 320);
-
-        riCode.texture = t2d;
+        riCode.texture = GenerateQRImage(formatStr, 320, 320);
     }
 
 	private Color32[] GeneQRCode(string formatStr,int width,int height)

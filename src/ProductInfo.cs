@@ -261,7 +261,7 @@ public class ProductInfo : MonoBehaviour {
             www.Dispose();
 
             wwwTex = Common.GetNativeFile(savePath);
-            icon.sprite = Sprite.Create(wwwTex, new Rect(0, 0, wwwTex.width, wwwTex.height), new Vector2(0, 0)); ;
+            icon.sprite = Sprite.Create(wwwTex, new Rect(0, 0, wwwTex.width, wwwTex.height), new Vector2(0, 0));
         }
     }
 }

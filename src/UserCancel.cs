@@ -16,13 +16,12 @@ public class UserCancel : MonoBehaviour
 
     void btnConfirm_Click()
     {
-        member.imgHead.GetComponent<Image>().sprite = Resources.Load<Sprite>("images/head");
+        member.imgHead.sprite = Resources.Load<Sprite>("images/head");
         member.lblTitle.text = "登录";
         member.UserName = string.Empty;
         member.UserID = string.Empty;
         member.NickName = string.Empty;
         member.JDMemberInfo = null;
-        string userHead = Common.ReadFileString("member.txt");
         btnCancel.gameObject.SetActive(false);
         Common.WriteFileString("member.txt", string.Empty);
         gameObject.SetActive(false);
