@@ -65,9 +65,9 @@ public class ControlChatRoom : MonoBehaviour
                 }
                 else strs.Add(inputfield.text.Substring(i * singleLength));
             }
-            foreach (string su in strs)
+            foreach (string line in strs)
             {
-                man.transform.Find("ImgContent/Text").GetComponent<Text>().text += su;
+                man.transform.Find("ImgContent/Text").GetComponent<Text>().text += line;
             }
             // strs is a field shared between sends, so it must be emptied or the next message
             // would repeat these lines.

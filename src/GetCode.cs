@@ -53,7 +53,7 @@ public class GetCode : MonoBehaviour
         riCode.texture = GenerateQRImage(formatStr, 320, 320);
     }
 
-	private Color32[] GeneQRCode(string formatStr,int width,int height)
+	private Color32[] GenerateQRCode(string formatStr,int width,int height)
 	{  
 		EncodingOptions option = new QrCodeEncodingOptions
 		{
@@ -74,7 +74,7 @@ public class GetCode : MonoBehaviour
     	{
 		Texture2D t2d = new Texture2D(width,height);
 
-		Color32[] data = GeneQRCode(str,width,height);
+		Color32[] data = GenerateQRCode(str,width,height);
 
 		t2d.SetPixels32(data);
 		t2d.Apply();
